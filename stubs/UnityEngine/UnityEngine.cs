@@ -19,7 +19,7 @@ namespace UnityEngine
     }
 
     public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer }
-    public enum ProceduralProcessorUsage { One, Half, All }
+    public enum ProceduralProcessorUsage { One, All }
     public enum ProceduralLoadingBehavior { Generate, BakeAndDiscard }
 
     /// <summary>The engine's part: plays one frame of the scene at a time.</summary>
