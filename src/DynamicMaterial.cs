@@ -67,17 +67,17 @@ public class DynamicMaterial : MonoBehaviour {
         Color newGridColor = Color.Lerp(gridColorMin, gridColorMax, zWeight);
 
         //and some simple influence with glow - this time as simple average
-        float newGlowAmount = (xWeight + zWeight) / 2f;
+        float newGridWidth = (xWeight + zWeight) / 2f;
         //and now adjust the glow to make it visible
-        newGlowAmount *= .2f;
+        newGridWidth *= .2f;
         // The grid width ranges from 0.01 at the min corner to 0.21 at the max corner; at the
         // centre, weights 0.5 and 0.5 give 0.5 * 0.2 + 0.01 = 0.11.
-        newGlowAmount += .01f;
+        newGridWidth += .01f;
 
         //set the new values
         substance.SetProceduralColor("planeColor", newPlaneColor);
         substance.SetProceduralColor("gridColor", newGridColor);
-        substance.SetProceduralFloat("gridWidth", newGlowAmount);
+        substance.SetProceduralFloat("gridWidth", newGridWidth);
 
         //update the material - using the immidiate toggle
         if (rebuildImmediately)
